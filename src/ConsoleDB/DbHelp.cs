@@ -3,6 +3,7 @@ namespace Core.DB {
     using System.Configuration;
     using System.Data;
     using System.Data.Common;
+    using System.Text.RegularExpressions;
 
     public class DbHelp {
         private DbCommand command;
@@ -42,7 +43,7 @@ namespace Core.DB {
             Command(sql + " offset " + pageIndex * pageSize + " rows fetch next " + pageSize + " rows only").ExecuteReader();
 
         public DbDataReader ExecuteReader(string sql, int pageIndex, int pageSize, out int rowCount) {
-            rowCount = Count("select count(*) from (" + sql.Remove(sql.LastIndexOf("order by")) + ") t");
+            rowCount = Count("select count(*) from (" + Regex.Replace(sql, @"(?is)(.*)order\s+by.*", "$1") + ") t");
             return ExecuteReader(sql, pageIndex, pageSize);
         }
 
